@@ -69,8 +69,8 @@ public class Player : MonoBehaviour
 
     public void OnTriggerEnter2D(Collider2D collision)
     {
-        // While holding, entering another item does not change focus. Exiting any item clears
-        // focus, though, and a later drop would then have no focusedItem.
+        // While holding, entering or leaving another item does not change focus, so a later drop
+        // still has the held item.
         if (collision.CompareTag("Item") && !holdingItem)
         {
             nearItem = true;
@@ -87,7 +87,7 @@ public class Player : MonoBehaviour
 
     public void OnTriggerExit2D(Collider2D collision)
     {
-        if (collision.CompareTag("Item"))
+        if (collision.CompareTag("Item") && !holdingItem)
         {
             nearItem = false;
             focusedItem = null;

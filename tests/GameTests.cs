@@ -83,6 +83,15 @@ public class GameTests
     }
 
     [Fact]
+    public void ItemCarriedOverAnotherAndOffIsStillPutDown()
+    {
+        Run("right 21", "z", "left 70", "z", "right 10");
+        AssertAt(-4.15f, 0, A.transform.position);
+        Assert.Equal(1, Plays("putDown"));
+        Assert.Equal("Default", A.GetComponent<SpriteRenderer>().sortingLayerName);
+    }
+
+    [Fact]
     public void KeysDoNothingAwayFromItemsAndXNothingWhileHolding()
     {
         Run("z", "x");
