@@ -36,13 +36,13 @@ public class SoundManager : MonoBehaviour
 
     public void PlaySound(AudioClip audioClip, float pitch, float volume)
     {
-        // Each call adds a temporary AudioSource so sounds can overlap; it is removed after the
-        // clip's length. A pitch below 1 plays longer than that, so the end may be cut off.
+        // Each call adds a temporary AudioSource so sounds can overlap; it is removed once the
+        // clip has played at that pitch, length / pitch seconds.
         AudioSource audioSource = gameObject.AddComponent<AudioSource>();
         audioSource.clip = audioClip;
         audioSource.volume = volume;
         audioSource.pitch = pitch;
         audioSource.Play();
-        Destroy(audioSource, audioClip.length);
+        Destroy(audioSource, audioClip.length / pitch);
     }
 }

@@ -220,4 +220,15 @@ public class GameTests
         Run("wait 20");
         Assert.Null(manager.GetComponent<AudioSource>());
     }
+
+    [Fact]
+    public void SoundBelowPitchOneKeepsItsSourceUntilItHasPlayed()
+    {
+        Run("wait 1");
+        level.soundManager.PlaySound(Clip("slow", 0.2f), 0.5f, 1);
+        Run("wait 15");
+        Assert.NotNull(level.soundManager.GetComponent<AudioSource>());
+        Run("wait 10");
+        Assert.Null(level.soundManager.GetComponent<AudioSource>());
+    }
 }
