@@ -51,6 +51,13 @@ public class GameTests
         Assert.Equal("pipeLine" + colour, modulator.GetComponent<LineRenderer>().material.name);
     }
 
+    private void AssertPutDownAt(float x, float y)
+    {
+        AssertAt(x, y, A.transform.position);
+        Assert.Equal(1, Plays("putDown"));
+        Assert.Equal("Default", A.GetComponent<SpriteRenderer>().sortingLayerName);
+    }
+
     [Fact]
     public void WalkingMovesBySpeedTimesTimeWithAFootstepEveryInterval()
     {
@@ -77,18 +84,14 @@ public class GameTests
     public void ZAgainPutsTheItemDownWhereItIs()
     {
         Run("right 21", "z", "up 10", "z", "up 10");
-        AssertAt(2.85f, 1, A.transform.position);
-        Assert.Equal(1, Plays("putDown"));
-        Assert.Equal("Default", A.GetComponent<SpriteRenderer>().sortingLayerName);
+        AssertPutDownAt(2.85f, 1);
     }
 
     [Fact]
     public void ItemCarriedOverAnotherAndOffIsStillPutDown()
     {
         Run("right 21", "z", "left 70", "z", "right 10");
-        AssertAt(-4.15f, 0, A.transform.position);
-        Assert.Equal(1, Plays("putDown"));
-        Assert.Equal("Default", A.GetComponent<SpriteRenderer>().sortingLayerName);
+        AssertPutDownAt(-4.15f, 0);
     }
 
     [Fact]
