@@ -36,25 +36,24 @@ public class Analyzer : MonoBehaviour
 
     public void setPowerState()
     {
-        // Comparing to 0 means BLANK, the enum's first value. The checks are independent, and
-        // pairs that none of them match, such as the same colour on both slots, leave the previous
-        // sprite.
-        if ((receiverStates[0] == 0) && (receiverStates[1] == 0))
+        // The checks are independent, and pairs that none of them match, such as the same colour
+        // on both slots, leave the previous sprite.
+        if ((receiverStates[0] == Modulator.PowerState.BLANK) && (receiverStates[1] == Modulator.PowerState.BLANK))
         {
             sprite.sprite = analyzerBlank;
         }
 
-        if (((receiverStates[0] == 0) && (receiverStates[1] == Modulator.PowerState.BLUE)) || ((receiverStates[0] == Modulator.PowerState.BLUE) && ( receiverStates[1] == 0)))
+        if (((receiverStates[0] == Modulator.PowerState.BLANK) && (receiverStates[1] == Modulator.PowerState.BLUE)) || ((receiverStates[0] == Modulator.PowerState.BLUE) && ( receiverStates[1] == Modulator.PowerState.BLANK)))
         {
             sprite.sprite = analyzerBlue;
         }
 
-        if ( ((receiverStates[0] == 0) && (receiverStates[1] == Modulator.PowerState.GREEN)) || ((receiverStates[0] == Modulator.PowerState.GREEN) && (receiverStates[1] == 0)))
+        if ( ((receiverStates[0] == Modulator.PowerState.BLANK) && (receiverStates[1] == Modulator.PowerState.GREEN)) || ((receiverStates[0] == Modulator.PowerState.GREEN) && (receiverStates[1] == Modulator.PowerState.BLANK)))
         {
             sprite.sprite = analyzerGreen;
         }
 
-        if (((receiverStates[0] == 0) && (receiverStates[1] == Modulator.PowerState.RED)) || ((receiverStates[0] == Modulator.PowerState.RED) && (receiverStates[1] == 0)))
+        if (((receiverStates[0] == Modulator.PowerState.BLANK) && (receiverStates[1] == Modulator.PowerState.RED)) || ((receiverStates[0] == Modulator.PowerState.RED) && (receiverStates[1] == Modulator.PowerState.BLANK)))
         {
             sprite.sprite = analyzerRed;
         }
