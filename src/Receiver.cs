@@ -29,8 +29,8 @@ public class Receiver : MonoBehaviour
     {
         if (collision.CompareTag("PipeEnd"))
         {
-            Modulator modulatorState = collision.GetComponentInParent<Modulator>();
-            analyzer.setReceiverState(receiverIndex, modulatorState.currentState);
+            Modulator modulator = collision.GetComponentInParent<Modulator>();
+            analyzer.setReceiverState(receiverIndex, modulator.currentState);
         }
     }
 
